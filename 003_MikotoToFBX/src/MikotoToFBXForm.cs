@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using TellaLor.IO;
 using TellaLor.Math;
 using TellaLor.Scene;
 using TellaLor.Gui;
@@ -39,32 +38,32 @@ namespace MikotoToFBX
             filter.Append("|");
             filter.Append(HtFbx.FbxExporter.FormatExtensionList[0]);
             filter.Append("|");
-            //FBXバイナリ6
+            //FBXアスキー
             filter.Append(HtFbx.FbxExporter.FormatDescriptionList[1]);
             filter.Append("|");
             filter.Append(HtFbx.FbxExporter.FormatExtensionList[1]);
             filter.Append("|");
-            //FBXバイナリ7.1
+            //FBX 5.0 バイナリ
             filter.Append(HtFbx.FbxExporter.FormatDescriptionList[3]);
             filter.Append("|");
             filter.Append(HtFbx.FbxExporter.FormatExtensionList[3]);
             filter.Append("|");
-            //FBXバイナリ7.2
+            //FBX 5.0 アスキー
             filter.Append(HtFbx.FbxExporter.FormatDescriptionList[4]);
             filter.Append("|");
             filter.Append(HtFbx.FbxExporter.FormatExtensionList[4]);
             filter.Append("|");
-            //FBXバイナリ7.3
+            //Autocad DXF
             filter.Append(HtFbx.FbxExporter.FormatDescriptionList[5]);
             filter.Append("|");
             filter.Append(HtFbx.FbxExporter.FormatExtensionList[5]);
             filter.Append("|");
-            //FBXバイナリ7.4
+            //3D Studio 3DS
             filter.Append(HtFbx.FbxExporter.FormatDescriptionList[6]);
             filter.Append("|");
             filter.Append(HtFbx.FbxExporter.FormatExtensionList[6]);
             filter.Append("|");
-            //FBXアスキー7.3
+            //Collada DAE
             filter.Append(HtFbx.FbxExporter.FormatDescriptionList[8]);
             filter.Append("|");
             filter.Append(HtFbx.FbxExporter.FormatExtensionList[8]);
@@ -81,25 +80,25 @@ namespace MikotoToFBX
             HtFbx.ExportFormat format = 0;
             switch (idx) {
             case 1:     //FBXバイナリ
-                format = HtFbx.ExportFormat.Binary;
+                format = HtFbx.ExportFormat.FBX_BINARY;
                 break;
-            case 2:     //FBXバイナリ6
-                format = HtFbx.ExportFormat.Binary6;
+            case 2:     //FBXアスキー
+                format = HtFbx.ExportFormat.FBX_ASCII;
                 break;
-            case 3:     //FBXバイナリ7.1
-                format = HtFbx.ExportFormat.Binary71;
+            case 3:     //FBX 5.0 バイナリ
+                format = HtFbx.ExportFormat.FBX_BINARY_5;
                 break;
-            case 4:     //FBXバイナリ7.2
-                format = HtFbx.ExportFormat.Binary72;
+            case 4:     //FBX 5.0 アスキー
+                format = HtFbx.ExportFormat.FBX_ASCII_5;
                 break;
-            case 5:     //FBXバイナリ7.3
-                format = HtFbx.ExportFormat.Binary73;
+            case 5:     //Autocad DXF
+                format = HtFbx.ExportFormat.DXF;
                 break;
-            case 6:     //FBXバイナリ7.4
-                format = HtFbx.ExportFormat.Binary74;
+            case 6:     //3D Studio 3DS
+                format = HtFbx.ExportFormat.TS_3DS;
                 break;
-            case 7:     //FBXアスキー7.3
-                format = HtFbx.ExportFormat.Ascii73;
+            case 7:     //Collada DAE
+                format = HtFbx.ExportFormat.DAE;
                 break;
             }
             return format;
@@ -133,7 +132,7 @@ namespace MikotoToFBX
 
                     // None of the seven filter entries maps to Encrypted, so with the current
                     // filter list the password prompt is never reached.
-                    if (format == HtFbx.ExportFormat.Encrypted)     //パスワードが必要な形式の場合
+                    if (format == HtFbx.ExportFormat.FBX_ENCRYPTED)     //パスワードが必要な形式の場合
                     {
                         PasswordForm passwordForm = new PasswordForm();
                         if (passwordForm.ShowDialog() == DialogResult.OK)

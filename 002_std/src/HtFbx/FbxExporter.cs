@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using fbxsdk_2006_11_1;
 using TellaLor.Math;
 using TellaLor.Scene;
-using TellaLor.Scene.Mesh;
-using TellaLor.Scene.Animation;
-using TellaLor.Scene.Object;
-using TellaLor.Scene.Material;
 
 namespace HtFbx
 {
@@ -84,15 +80,15 @@ namespace HtFbx
         string	  password = "";
 
         /// <summary>
-        /// Native FBX handles; InitFbx creates them and DestroyFbx releases them.
+        /// FBX handles; InitFbx creates them and DestroyFbx releases them.
         /// </summary>
-        unsafe KFbxSdkManager*	sdk = null;
-        unsafe KFbxScene*	scene = null;
-        unsafe std.NodeTable*	nodeTablePtr = null;
-        unsafe std.SkeletonList*	skeltonListPtr = null;
-        unsafe std.MaterialList*	materialListPtr = null;
-        unsafe std.TextureList* textureListPtr = null;
-        unsafe std.TextureRefCountList* textureRefCountListPtr = null;
+        KFbxSdkManager	sdk = null;
+        KFbxScene	scene = null;
+        std.NodeTable	nodeTablePtr = null;
+        std.SkeletonList	skeltonListPtr = null;
+        std.MaterialList	materialListPtr = null;
+        std.TextureList textureListPtr = null;
+        std.TextureRefCountList textureRefCountListPtr = null;
 
         int materialCount = 0;
         int textureCount = 0;
@@ -216,6 +212,224 @@ namespace HtFbx
             {
                 password = value;
             }
+        }
+
+        /// <summary>
+        /// Builds the FBX scene from the model (nodes, meshes, materials, textures, skins and the
+        /// chosen animations) and writes it to SaveFilePath in the chosen format.
+        /// </summary>
+        public void Export()
+        {
+            foreach (Material mat in model.MaterialList) {
+                KFbxSurfacePhong phong = new KFbxSurfacePhong();
+                phong.Name = mat.Name;
+                phong.ShadingModel = mat.Shading;
+                phong.Diffuse = ToArray(mat.Diffuse);
+                phong.Ambient = ToArray(mat.Ambient);
+                phong.Emissive = ToArray(mat.Emissive);
+                phong.Specular = ToArray(mat.Specular);
+                phong.Shininess = mat.Power;
+                phong.Alpha = mat.Alpha;
+                scene.Materials.Add(phong);
+                materialListPtr.Add(phong);
+            }
+            materialCount = materialListPtr.Count;
+
+            // Only textures that a polygon uses and that name a file are exported.
+            foreach (ModelNode node in model.NodeList) {
+                if (node.Mesh != null) {
+                    foreach (Face face in node.Mesh.FaceList) {
+                        int tex = face.TextureList[0];
+                        if (tex >= 0) {
+                            int count;
+                            textureRefCountListPtr.TryGetValue(tex, out count);
+                            textureRefCountListPtr[tex] = count + 1;
+                        }
+                    }
+                }
+            }
+            for (int i = 0; i < model.TextureList.Count; i++) {
+                Texture tex = model.TextureList[i];
+                if (textureRefCountListPtr.ContainsKey(i) && !string.IsNullOrEmpty(tex.FileName)) {
+                    KFbxTexture fbxTex = new KFbxTexture();
+                    fbxTex.Name = tex.Name;
+                    fbxTex.FileName = tex.FileName;
+                    scene.Textures.Add(fbxTex);
+                    textureListPtr[i] = fbxTex;
+                }
+            }
+            textureCount = textureListPtr.Count;
+
+            foreach (Node child in model.Root.Children) {
+                scene.RootNode.Children.Add(CreateNode(child));
+            }
+
+            // Clusters link to other nodes, so they are made once every node exists.
+            foreach (KeyValuePair<Node, KFbxNode> pair in nodeTablePtr) {
+                if (pair.Key.Mesh != null && pair.Key.Mesh.SkinDeform != null) {
+                    foreach (NodeSkinWeight weight in pair.Key.Mesh.SkinDeform.NodeWeightList) {
+                        KFbxCluster cluster = new KFbxCluster();
+                        cluster.Link = nodeTablePtr[weight.Node];
+                        foreach (SkinWeight w in weight.WeightList) {
+                            cluster.Indices.Add(w.index);
+                            cluster.Weights.Add(w.weight);
+                        }
+                        cluster.TransformMatrix = ToArray(pair.Key.GlobalTransform);
+                        cluster.TransformLinkMatrix = ToArray(weight.Node.GlobalTransform);
+                        ((KFbxMesh)pair.Value.Attribute).Clusters.Add(cluster);
+                    }
+                }
+            }
+
+            KFbxTake oneTake = null;
+            float frame = startFrame;
+            if (exportOneAnimation) {
+                oneTake = new KFbxTake(exportOneAnimationName);
+                oneTake.Start = startFrame;
+                scene.Takes.Add(oneTake);
+            }
+            foreach (ModelAnimation anim in model.ModelAnimationList) {
+                if (!exportAllAnimation && !exportAnimList.Contains(anim.Name)) {
+                    continue;
+                }
+                anim.SetAnimation();
+                if (exportOneAnimation) {
+                    // The animations follow each other in one take, each between its padding
+                    // frames.
+                    frame += oneAnimationBeginDummyFrame;
+                    AddCurves(oneTake, frame);
+                    frame += anim.AnimationTime + oneAnimationEndDummyFrame;
+                    oneTake.Stop = frame;
+                } else {
+                    KFbxTake take = new KFbxTake(anim.Name);
+                    take.Start = startFrame;
+                    take.Stop = startFrame + anim.AnimationTime;
+                    AddCurves(take, startFrame);
+                    scene.Takes.Add(take);
+                }
+            }
+
+            KFbxExporter exporter = new KFbxExporter(exportFormatDescList[(int)exportFormat],
+                exportFormat == ExportFormat.FBX_ENCRYPTED ? password : null);
+            if (!exporter.Export(saveFilePath, scene)) {
+                throw new Exception("Export Error : " + saveFilePath);
+            }
+        }
+
+        /// <summary>
+        /// Makes the FBX node of node and its subtree: a mesh for a node with one, a skeleton
+        /// otherwise.
+        /// </summary>
+        KFbxNode CreateNode(Node node)
+        {
+            KFbxNode fbxNode = new KFbxNode(node.Name);
+            Transform tran = node.LocalTransform;
+            fbxNode.Translation = ToArray(tran.Translate);
+            fbxNode.Rotation = new double[] { Util.RadToDegree(tran.Rotate.x), Util.RadToDegree(tran.Rotate.y), Util.RadToDegree(tran.Rotate.z) };
+            fbxNode.Scaling = ToArray(tran.Scale);
+            fbxNode.Visibility = node.Visible;
+            nodeTablePtr.Add(node, fbxNode);
+
+            if (node.Mesh != null) {
+                KFbxMesh mesh = new KFbxMesh();
+                foreach (Vector3 v in node.Mesh.VertexList) {
+                    mesh.ControlPoints.Add(ToArray(v));
+                }
+                foreach (Face face in node.Mesh.FaceList) {
+                    KFbxPolygon polygon = new KFbxPolygon();
+                    polygon.Vertices.AddRange(face.VertexIndexList);
+                    foreach (Vector2 uv in face.UvList) {
+                        polygon.UVs.Add(new double[] { uv.x, uv.y });
+                    }
+                    polygon.Material = materialListPtr[face.Material];
+                    KFbxTexture tex;
+                    textureListPtr.TryGetValue(face.TextureList[0], out tex);
+                    polygon.Texture = tex;
+                    mesh.Polygons.Add(polygon);
+                }
+                fbxNode.Attribute = mesh;
+            } else {
+                fbxNode.Attribute = new KFbxSkeleton();
+                skeltonListPtr.Add(fbxNode);
+            }
+
+            foreach (Node child in node.Children) {
+                fbxNode.Children.Add(CreateNode(child));
+            }
+            return fbxNode;
+        }
+
+        /// <summary>
+        /// Adds the keys of every node's current NodeAnimation to the take, shifted by offset
+        /// frames; rotations in degrees, visibility as 1 or 0.
+        /// </summary>
+        void AddCurves(KFbxTake take, float offset)
+        {
+            foreach (ModelNode node in model.NodeList) {
+                NodeAnimation na = node.NodeAnimation;
+                if (na == null) {
+                    continue;
+                }
+                KFbxNodeCurves curves = take.GetNodeCurves(nodeTablePtr[node]);
+                AddKeys(curves.Translation, na.TranslateKeyList, offset, false);
+                AddKeys(curves.Rotation, na.RotateKeyList, offset, true);
+                AddKeys(curves.Scaling, na.ScaleKeyList, offset, false);
+                foreach (BoolKey key in na.VisibilityKeyList) {
+                    curves.Visibility.AddKey(offset + key.time, key.value ? 1 : 0);
+                }
+            }
+        }
+
+        static void AddKeys(KFbxCurve[] curves, IList<VectorKey> keys, float offset, bool degree)
+        {
+            foreach (VectorKey key in keys) {
+                double[] v = degree ? new double[] { Util.RadToDegree(key.value.x), Util.RadToDegree(key.value.y), Util.RadToDegree(key.value.z) }
+                                    : ToArray(key.value);
+                for (int i = 0; i < 3; i++) {
+                    curves[i].AddKey(offset + key.time, v[i]);
+                }
+            }
+        }
+
+        void InitFbx()
+        {
+            sdk = new KFbxSdkManager();
+            scene = sdk.CreateScene();
+            nodeTablePtr = new std.NodeTable();
+            skeltonListPtr = new std.SkeletonList();
+            materialListPtr = new std.MaterialList();
+            textureListPtr = new std.TextureList();
+            textureRefCountListPtr = new std.TextureRefCountList();
+        }
+
+        /// <summary>
+        /// Safe to call more than once.
+        /// </summary>
+        void DestroyFbx()
+        {
+            sdk = null;
+            scene = null;
+            nodeTablePtr = null;
+            skeltonListPtr = null;
+            materialListPtr = null;
+            textureListPtr = null;
+            textureRefCountListPtr = null;
+        }
+
+        static double[] ToArray(Vector3 v)
+        {
+            return new double[] { v.x, v.y, v.z };
+        }
+
+        static double[] ToArray(Color c)
+        {
+            return new double[] { c.r, c.g, c.b, c.a };
+        }
+
+        static double[] ToArray(Matrix44 m)
+        {
+            return new double[] { m.m11, m.m12, m.m13, m.m14, m.m21, m.m22, m.m23, m.m24,
+                                  m.m31, m.m32, m.m33, m.m34, m.m41, m.m42, m.m43, m.m44 };
         }
 
         #region internals
