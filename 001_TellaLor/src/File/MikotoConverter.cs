@@ -783,6 +783,10 @@ namespace TellaLor.File
                     {
                         ql.Add(qu);
                     }
+                    foreach (TellaLor.Math.Quaternion qu in q.quaternionList)
+                    {
+                        ql.Add(qu);
+                    }
                     base_ii = q.keyFrameList.Count;
                 }
                 else

@@ -36,11 +36,11 @@ namespace TellaLor.Scene
         //---------------------------------------------------------
         public void SetAnimation()
         {
-            // Only the slots that were filled are pushed, so nodes past the highest index that was
-            // set are not touched, and gaps are passed on as null.
-            int cnt = nodeAnimList.Count;
+            // Every node is set, so a node this animation does not move (a gap, or past the
+            // highest index that was set) gets null instead of keeping another animation's keys.
+            int cnt = model.NodeList.Count;
             for (int i = 0; i < cnt; i++) {
-                model.SetNodeAnimation(i, nodeAnimList[i]);
+                model.SetNodeAnimation(i, this[i]);
             }
         }
 
