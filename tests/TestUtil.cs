@@ -8,6 +8,9 @@ using System.Windows.Forms;
 using TellaLor.File;
 using TellaLor.Scene;
 
+// The tests share Application.OpenForms, so they run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>

@@ -55,7 +55,7 @@ namespace fbxsdk_2006_11_1
                 }
             }
             try {
-                System.IO.File.WriteAllText(fileName, text.ToString(), Encoding.UTF8);
+                System.IO.File.WriteAllText(fileName, text.ToString(), new UTF8Encoding(false));
             } catch (IOException) {
                 return false;
             } catch (UnauthorizedAccessException) {
@@ -125,7 +125,7 @@ namespace fbxsdk_2006_11_1
 
         private static string Num(double v)
         {
-            return v.ToString("0.######", CultureInfo.InvariantCulture);
+            return v.ToString("0.####", CultureInfo.InvariantCulture);
         }
 
         private static string List(double[] v)
