@@ -31,13 +31,6 @@ namespace Tests
             Assert.Null(model.TextureList[model.NodeList[1].Mesh.FaceList[0].TextureList[0]].FileName);
         }
 
-        static string Write(string name, string text)
-        {
-            string path = Path.Combine(Path.GetTempPath(), "mikoto_" + name);
-            System.IO.File.WriteAllText(path, text, Encoding.GetEncoding("Shift_JIS"));
-            return path;
-        }
-
         [Fact]
         public void ParsersRejectUnknownLinesAndBadTokens()
         {

@@ -92,6 +92,18 @@ namespace Tests
         }
 
         [Fact]
+        public void BakeOfOneKeyLoopHoldsThePose()
+        {
+            string mkm = Write("one.mkm", "Motion {\r\n\tname = \"still\"\r\n\tendframe = 4\r\n\tloop = 1\r\n"
+                + "\tQuaternion {\r\n\t\tname = \"body\"\r\n\t\t0 ( 0 0.258819 0 0.965926 )\r\n\t}\r\n}\r\nEof\r\n");
+            Model model = LoadSample(bake: true, loopAddFrame: true, mkmPath: mkm);
+            model.ModelAnimationList[0].SetAnimation();
+            var rot = model.FindNode("body").NodeAnimation.RotateKeyList;
+            Assert.Equal(new float[] { 0, 1, 2, 3, 4, 5 }, rot.Select(k => k.time));
+            Assert.All(rot, k => Assert.InRange(TellaLor.Math.Util.RadToDegree(k.value.y), 29.99f, 30.01f));
+        }
+
+        [Fact]
         public void SelectingNodeAndAnimationListsKeysInDegrees()
         {
             var form = new MikotoToFBXForm(new AppConfig());

@@ -24,6 +24,16 @@ namespace Tests
             return Path.Combine(Path.GetDirectoryName(new Uri(typeof(TestUtil).Assembly.CodeBase).LocalPath), "data", name);
         }
 
+        /// <summary>
+        /// Writes a Shift_JIS file in the temp folder and returns its path.
+        /// </summary>
+        public static string Write(string name, string text)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "mikoto_" + name);
+            System.IO.File.WriteAllText(path, text, Encoding.GetEncoding("Shift_JIS"));
+            return path;
+        }
+
         public static T Field<T>(object obj, string name)
         {
             return (T)obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
@@ -73,12 +83,12 @@ namespace Tests
         /// Loads the sample as MikotoLoadForm's OK handler joins the readers and the converter.
         /// </summary>
         public static Model LoadSample(bool bake = false, bool loopAddFrame = false, bool removeLocate = false,
-                                       bool removeLowest = false, bool allSkin = false)
+                                       bool removeLowest = false, bool allSkin = false, string mkmPath = null)
         {
             MKIFile mki = new MKIFile();
             mki.Load(Data("sample.mki"));
             MKMFile mkm = new MKMFile();
-            mkm.Load(Data("sample.mkm"));
+            mkm.Load(mkmPath ?? Data("sample.mkm"));
             MikotoConverter cv = new MikotoConverter(mki);
             cv.Mkm = mkm;
             cv.MQOFileName = Data("sample.mqo");
