@@ -325,7 +325,7 @@ namespace HtFbx
             KFbxNode fbxNode = new KFbxNode(node.Name);
             Transform tran = node.LocalTransform;
             fbxNode.Translation = ToArray(tran.Translate);
-            fbxNode.Rotation = new double[] { Util.RadToDegree(tran.Rotate.x), Util.RadToDegree(tran.Rotate.y), Util.RadToDegree(tran.Rotate.z) };
+            fbxNode.Rotation = ToDegreeArray(tran.Rotate);
             fbxNode.Scaling = ToArray(tran.Scale);
             fbxNode.Visibility = node.Visible;
             nodeTablePtr.Add(node, fbxNode);
@@ -383,8 +383,7 @@ namespace HtFbx
         static void AddKeys(KFbxCurve[] curves, IList<VectorKey> keys, float offset, bool degree)
         {
             foreach (VectorKey key in keys) {
-                double[] v = degree ? new double[] { Util.RadToDegree(key.value.x), Util.RadToDegree(key.value.y), Util.RadToDegree(key.value.z) }
-                                    : ToArray(key.value);
+                double[] v = degree ? ToDegreeArray(key.value) : ToArray(key.value);
                 for (int i = 0; i < 3; i++) {
                     curves[i].AddKey(offset + key.time, v[i]);
                 }
@@ -419,6 +418,14 @@ namespace HtFbx
         static double[] ToArray(Vector3 v)
         {
             return new double[] { v.x, v.y, v.z };
+        }
+
+        /// <summary>
+        /// A rotation in radians as degrees, which FBX nodes and curves take.
+        /// </summary>
+        static double[] ToDegreeArray(Vector3 rad)
+        {
+            return new double[] { Util.RadToDegree(rad.x), Util.RadToDegree(rad.y), Util.RadToDegree(rad.z) };
         }
 
         static double[] ToArray(Color c)
