@@ -29,6 +29,13 @@ namespace Tests
             Assert.Equal("Phong", model.MaterialList[0].Shading);
             Assert.Equal("skin.png", model.TextureList[skin.FaceList[0].TextureList[0]].FileName);
             Assert.Null(model.TextureList[model.NodeList[1].Mesh.FaceList[0].TextureList[0]].FileName);
+
+            // A nested block the reader does not know, inside an object, is skipped whole.
+            string text = System.IO.File.ReadAllText(Data("sample.mqo"), Encoding.GetEncoding("Shift_JIS"));
+            mqo = new MQOFile();
+            mqo.Load(Write("attr.mqo", text.Replace("\tface 3 {", "\tvertexattr {\n\t\tuid {\n\t\t\t1\n\t\t}\n\t}\n\tface 3 {")));
+            Assert.Equal(new[] { 6, 4 }, mqo.ObjectList.Select(o => o.vertexList.Count));
+            Assert.Equal(3, mqo.ObjectList[0].faceList.Count);
         }
 
         [Fact]

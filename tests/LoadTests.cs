@@ -45,6 +45,24 @@ namespace Tests
         }
 
         [Fact]
+        public void CommaDecimalCultureReadsDotDecimals()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try {
+                Model model = LoadSample();
+                model.ModelAnimationList[1].SetAnimation();
+                Assert.Equal(2.5f, model.FindNode("hip").NodeAnimation.TranslateKeyList[1].value.y);  // .mkm
+                Mesh skin = model.FindNode("sdef_skin").Mesh;
+                Assert.Equal(0.5f, skin.SkinDeform.NodeWeightList[1].WeightList[0].weight);   // .mki
+                Assert.Equal(-1f, skin.VertexList[0].x);                                      // .mqo
+                Assert.Equal(5f, model.MaterialList[0].Power);
+            } finally {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void LoadOptionsShapeTheModel()
         {
             // RemoveLocate folds hip into body and neck into head; the leaf locate stays

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 using TellaLor.Math;
 
@@ -62,33 +63,36 @@ namespace TellaLor.File {
             util = new MikotoFileUtil();
             util.Open(fileName);
 
-            //ファイル名を絶対パスに変換して、ディレクトリ名を取得する
-            //カレントディレクトリの問題処理のため
-            string fullPath = Path.GetFullPath(fileName);
-            // The directory is taken from the absolute path so that later relative lookups do not
-            // depend on the current directory.
-            workDir = Path.GetDirectoryName(fullPath);
+            try {
+                //ファイル名を絶対パスに変換して、ディレクトリ名を取得する
+                //カレントディレクトリの問題処理のため
+                string fullPath = Path.GetFullPath(fileName);
+                // The directory is taken from the absolute path so that later relative lookups do not
+                // depend on the current directory.
+                workDir = Path.GetDirectoryName(fullPath);
 
-            if (util.ReadLine() != "Mikoto Intermediate Ver 1") {
-                throw new Exception("1st line != Mikoto Intermediate Ver 1");
-            }
+                if (util.ReadLine() != "Mikoto Intermediate Ver 1") {
+                    throw new Exception("1st line != Mikoto Intermediate Ver 1");
+                }
 
-            for (MQTokenaizer toka = util.ReadNextTokenList(); toka != null; toka = util.ReadNextTokenList()) {
-                if (toka[0].tokenValue == "Character") {
-                    util.CheckBlock(toka, 0, "Character");
-                    character = ReadCharacterBlock();
+                for (MQTokenaizer toka = util.ReadNextTokenList(); toka != null; toka = util.ReadNextTokenList()) {
+                    if (toka[0].tokenValue == "Character") {
+                        util.CheckBlock(toka, 0, "Character");
+                        character = ReadCharacterBlock();
 
-                    // The Character block's own closing brace is consumed by the nested read, so
-                    // this line is expected to be the outer closing brace; running out of input
-                    // here is allowed.
-                    toka = util.ReadNextTokenList();
-                    if (toka != null) {
-                        util.CheckToken(toka, 0, "}");
+                        // The Character block's own closing brace is consumed by the nested read, so
+                        // this line is expected to be the outer closing brace; running out of input
+                        // here is allowed.
+                        toka = util.ReadNextTokenList();
+                        if (toka != null) {
+                            util.CheckToken(toka, 0, "}");
+                        }
                     }
                 }
             }
-
-            util.Close();
+            finally {
+                util.Close();
+            }
         }
 
         /// <summary>
@@ -307,7 +311,7 @@ namespace TellaLor.File {
                     if (toka[0].type == MQTokenType.NUM) {
                         int vtx = int.Parse(toka[0].tokenValue);
                         util.CheckToken(toka, 1, "(");
-                        float wei = float.Parse(toka[2].tokenValue);
+                        float wei = float.Parse(toka[2].tokenValue, CultureInfo.InvariantCulture);
                         util.CheckToken(toka, 3, ")");
                         weight.vertexIdxList.Add(vtx);
                         weight.weightList.Add(wei);

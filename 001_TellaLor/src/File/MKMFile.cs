@@ -62,27 +62,33 @@ namespace TellaLor.File
         }
 
         /// <summary>
-        /// Top-level lines other than Motion are skipped. The file is only closed if every line
-        /// parses, because an exception skips Close.
+        /// Top-level lines other than Motion are skipped. The file is closed even when a line
+        /// fails to parse.
         /// </summary>
         public void Load(string fileName)
         {
             util = new MikotoFileUtil();
             util.Open(fileName);
 
-            MQTokenaizer tokens = util.ReadNextTokenList();
-            while (tokens != null)
+            try
             {
-                // Reads tokens[0] without checking, so an empty token list here would throw.
-                if (tokens[0].tokenValue == "Motion")
+                MQTokenaizer tokens = util.ReadNextTokenList();
+                while (tokens != null)
                 {
-                    util.CheckToken(tokens, 0, "Motion");
-                    MKMMotion motion = ReadMotionBlock();
-                    motionList.Add(motion);
+                    // Reads tokens[0] without checking, so an empty token list here would throw.
+                    if (tokens[0].tokenValue == "Motion")
+                    {
+                        util.CheckToken(tokens, 0, "Motion");
+                        MKMMotion motion = ReadMotionBlock();
+                        motionList.Add(motion);
+                    }
+                    tokens = util.ReadNextTokenList();
                 }
-                tokens = util.ReadNextTokenList();
             }
-            util.Close();
+            finally
+            {
+                util.Close();
+            }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -145,7 +146,7 @@ namespace TellaLor.File {
             }
             // Only the last token of a line decides nesting, so a line that both opens and closes
             // a block counts as neither.
-            for (; toka[toka.Count - 1].type != MQTokenType.R_BRACE; toka = ReadNextTokenList()) {		
+            for (; toka == null || toka[toka.Count - 1].type != MQTokenType.R_BRACE; toka = ReadNextTokenList()) {		
                 if (toka == null) {
                     throw new Exception("Search Block End Error");
                 }
@@ -162,45 +163,49 @@ namespace TellaLor.File {
             //Encodingの列挙子→UTF8,Unicodeあたりしか定義されてないので取り敢えず（ASCIIは除く)
             sr = new StreamReader(fileName, Encoding.GetEncoding("Shift_JIS"));
 
-            lineIdx = 0;
-            readEnd = false;
-            // The two header lines are compared exactly, so trailing spaces or a different version
-            // string reject the file.
-            if (sr.ReadLine() != "Metasequoia Document") {
-                throw new Exception("1st line != Metasequoia Document");
-            }
-            lineIdx++;
-            if (sr.ReadLine() != "Format Text Ver 1.0") {
-                throw new Exception("2nd line != Format Text Ver 1.0");
-            }
-            lineIdx++;
+            try {
+                lineIdx = 0;
+                readEnd = false;
+                // The two header lines are compared exactly, so trailing spaces or a different version
+                // string reject the file.
+                if (sr.ReadLine() != "Metasequoia Document") {
+                    throw new Exception("1st line != Metasequoia Document");
+                }
+                lineIdx++;
+                if (sr.ReadLine() != "Format Text Ver 1.0") {
+                    throw new Exception("2nd line != Format Text Ver 1.0");
+                }
+                lineIdx++;
 
-            for (MQTokenaizer toka = ReadNextTokenList(); toka != null; toka = ReadNextTokenList()) {
-                // Only lines ending in an opening brace start a block; any other top-level line is
-                // ignored.
-                if (toka[toka.Count - 1].type != MQTokenType.L_BRACE) {
-                    //{で終わってないから、ブロック指定の最後行ではない･･･
-                    continue;
-                }
-                if (toka[0].tokenValue == "Scene") {
-                    ReadToBlockEnd();
-                }
-                else if (toka[0].tokenValue == "Material") {
-                    // The number after Material is how many material lines follow, not a nesting
-                    // depth.
-                    int materialCount = int.Parse(toka[1].tokenValue);
-                    ReadMaterialBlock(materialCount);
-                }
-                else if (toka[0].tokenValue == "Object") {
-                    string objName = toka[1].tokenValue;
-                    MQObject obj = ReadObjectBlock(objName);
-                    objList.Add(obj);
-                }
-                else {
-                    ReadToBlockEnd();
+                for (MQTokenaizer toka = ReadNextTokenList(); toka != null; toka = ReadNextTokenList()) {
+                    // Only lines ending in an opening brace start a block; any other top-level line is
+                    // ignored.
+                    if (toka[toka.Count - 1].type != MQTokenType.L_BRACE) {
+                        //{で終わってないから、ブロック指定の最後行ではない･･･
+                        continue;
+                    }
+                    if (toka[0].tokenValue == "Scene") {
+                        ReadToBlockEnd();
+                    }
+                    else if (toka[0].tokenValue == "Material") {
+                        // The number after Material is how many material lines follow, not a nesting
+                        // depth.
+                        int materialCount = int.Parse(toka[1].tokenValue);
+                        ReadMaterialBlock(materialCount);
+                    }
+                    else if (toka[0].tokenValue == "Object") {
+                        string objName = toka[1].tokenValue;
+                        MQObject obj = ReadObjectBlock(objName);
+                        objList.Add(obj);
+                    }
+                    else {
+                        ReadToBlockEnd();
+                    }
                 }
             }
-            sr.Close();
+            finally {
+                sr.Close();
+            }
             //テクスチャファイル名リストの生成
             //テクスチャファイル名をリスト化して、重複を省いて、かつ、マテリアルから参照できるようにする
 
@@ -265,35 +270,35 @@ namespace TellaLor.File {
                         break;
                     case "col":
                         CheckToken(toka[idx++], "(");
-                        mat.color.r = float.Parse(toka[idx++].tokenValue);
-                        mat.color.g = float.Parse(toka[idx++].tokenValue);
-                        mat.color.b = float.Parse(toka[idx++].tokenValue);
-                        mat.color.a = float.Parse(toka[idx++].tokenValue);
+                        mat.color.r = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
+                        mat.color.g = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
+                        mat.color.b = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
+                        mat.color.a = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
                         CheckToken(toka[idx++], ")");
                         break;
                     case "dif":
                         CheckToken(toka[idx++], "(");
-                        mat.diffuse = float.Parse(toka[idx++].tokenValue);
+                        mat.diffuse = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
                         CheckToken(toka[idx++], ")");
                         break;
                     case "amb":
                         CheckToken(toka[idx++], "(");
-                        mat.ambinet = float.Parse(toka[idx++].tokenValue);
+                        mat.ambinet = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
                         CheckToken(toka[idx++], ")");
                         break;
                     case "emi":
                         CheckToken(toka[idx++], "(");
-                        mat.emissive = float.Parse(toka[idx++].tokenValue);
+                        mat.emissive = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
                         CheckToken(toka[idx++], ")");
                         break;
                     case "spc":
                         CheckToken(toka[idx++], "(");
-                        mat.specular = float.Parse(toka[idx++].tokenValue);
+                        mat.specular = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
                         CheckToken(toka[idx++], ")");
                         break;
                     case "pow":
                         CheckToken(toka[idx++], "(");
-                        mat.power = float.Parse(toka[idx++].tokenValue);
+                        mat.power = float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture);
                         CheckToken(toka[idx++], ")");
                         break;
                     case "tex":
@@ -319,8 +324,8 @@ namespace TellaLor.File {
             CheckToken(toka[0], "}");
         }
         /// <summary>
-        /// Reads attribute lines until the closing brace; both vertex and face blocks must be
-        /// present, otherwise the object is rejected.
+        /// Reads attribute lines until the closing brace, skipping any other nested block whole;
+        /// both vertex and face blocks must be present, otherwise the object is rejected.
         /// </summary>
         MQObject ReadObjectBlock(string objName) {
             MQObject obj = new MQObject();
@@ -340,6 +345,9 @@ namespace TellaLor.File {
                     int faceCount = int.Parse(toka[1].tokenValue);
                     obj.faceList = ReadFaceBlock(faceCount);
                 }
+                else if (toka[toka.Count - 1].type == MQTokenType.L_BRACE) {
+                    ReadToBlockEnd();
+                }
             }
             if (toka == null || obj.vertexList == null || obj.faceList == null) {
                 throw new Exception("Read Object Block Error");
@@ -355,9 +363,9 @@ namespace TellaLor.File {
             for (int i = 0; i < vertexNum; i++) {
                 toka = ReadNextTokenList();
                 TellaLor.Math.Vector3 vertex = new TellaLor.Math.Vector3(
-                    float.Parse(toka[0].tokenValue),
-                    float.Parse(toka[1].tokenValue),
-                    float.Parse(toka[2].tokenValue)
+                    float.Parse(toka[0].tokenValue, CultureInfo.InvariantCulture),
+                    float.Parse(toka[1].tokenValue, CultureInfo.InvariantCulture),
+                    float.Parse(toka[2].tokenValue, CultureInfo.InvariantCulture)
                 );
                 vertexList.Add(vertex);
             }
@@ -400,8 +408,8 @@ namespace TellaLor.File {
                         CheckToken(toka[idx++], "(");
                         for (int u = 0; u < polyVertNum; u++) {
                             TellaLor.Math.Vector2 uv = new TellaLor.Math.Vector2(
-                                float.Parse(toka[idx++].tokenValue),
-                                float.Parse(toka[idx++].tokenValue)
+                                float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture),
+                                float.Parse(toka[idx++].tokenValue, CultureInfo.InvariantCulture)
                             );
                             facet.uvList.Add(uv);
                         }

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.IO;
+using System.Globalization;
 using TellaLor.Math;
 
 namespace TellaLor.File
@@ -165,9 +166,8 @@ namespace TellaLor.File
             if (tokenaizer[tokenIdx].type != MQTokenType.NUM) {
                 throw new Exception("tokenaizer[" + tokenIdx + "] != Number");
             }
-            // float.Parse uses the current culture, so where the decimal separator is a comma,
-            // "1.5" can fail or be read differently.
-            return float.Parse(tokenaizer[tokenIdx].tokenValue);
+            // The files always write a dot as the decimal separator, whatever the culture.
+            return float.Parse(tokenaizer[tokenIdx].tokenValue, CultureInfo.InvariantCulture);
         }
 
         //----------------------------------------------------------
