@@ -191,7 +191,6 @@ namespace MikotoToFBX
             // 
             // okButton
             // 
-            this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.okButton.Location = new System.Drawing.Point(130, 197);
             this.okButton.Name = "okButton";
             this.okButton.Size = new System.Drawing.Size(75, 23);
@@ -300,9 +299,9 @@ namespace MikotoToFBX
         }
 
         /// <summary>
-        /// okButton carries DialogResult.OK, so the dialog closes with OK after this handler even
-        /// when it returns early or shows an error. LoadModel is then null or still holds an
-        /// earlier model, so callers must check it.
+        /// With no MKI file name the dialog stays open. Otherwise it closes with OK, also after a
+        /// load error; LoadModel is then null or still holds an earlier model, so callers must
+        /// check it.
         /// </summary>
         private void okButton_Click(object sender, EventArgs e)
         {
@@ -342,6 +341,7 @@ namespace MikotoToFBX
             {
                 MessageBox.Show(ex.Message, "失敗");
             }
+            this.DialogResult = DialogResult.OK;
         }
 
         /// <summary>

@@ -194,6 +194,7 @@ namespace MikotoToFBX
                     BuildAnimationList();
                 }
             }
+            form.Dispose();
         }
 
         /// <summary>全部クリア</summary>
