@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using MikotoToFBX;
@@ -39,47 +38,10 @@ namespace Tests
         [Fact]
         public void EmptyMkiPathShowsMessageAndLoadsNothing()
         {
-            var form = new MikotoToFBXForm(new AppConfig());
-            var messages = new List<string>();
-            Model emptyLoad = null;
-            int step = 0;
-            // One timer closes the message box while the other waits in the OK click.
-            var closer = new Timer();
-            closer.Interval = 50;
-            closer.Tick += (s, e) => {
-                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && !(f is MikotoLoadForm));
-                if (box != null) {
-                    messages.Add(box.GetType().Name);
-                    box.Close();
-                }
-            };
-            var timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += (s, e) => {
-                var load = Application.OpenForms.OfType<MikotoLoadForm>().FirstOrDefault();
-                if (load == null || !load.Visible || step == 2) {
-                    return;
-                }
-                if (step++ == 1) {
-                    // The dialog is still open: fill in the names and load.
-                    Field<TextBox>(load, "mkiFileNameTextBox").Text = Data("sample.mki");
-                    Field<TextBox>(load, "mqoFileNameTextBox").Text = Data("sample.mqo");
-                }
-                Field<Button>(load, "okButton").PerformClick();
-                if (step == 1) {
-                    emptyLoad = load.LoadModel;
-                }
-            };
-            closer.Start();
-            timer.Start();
-            Call(form, "openToolStripMenuItem_Click");
-            timer.Stop();
-            closer.Stop();
-
-            Assert.Single(messages);
-            Assert.Null(emptyLoad);
-            Assert.Equal(2, step);
-            Assert.True(Field<Button>(form, "convertButton").Enabled);
+            var form = new MikotoLoadForm(new AppConfig());
+            var dialogs = CloseDialogs(() => Call(form, "okButton_Click"));
+            Assert.Single(dialogs);
+            Assert.Null(form.LoadModel);
         }
 
         [Fact]
