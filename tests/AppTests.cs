@@ -51,7 +51,7 @@ namespace Tests
             while (!System.IO.File.Exists(Path.Combine(dir, "MikotoToFBX.sln"))) {
                 dir = Path.GetDirectoryName(dir);
             }
-            var exes = Directory.GetFiles(Path.Combine(dir, "003_MikotoToFBX", "bin"), "MikotoToFBX.exe", SearchOption.AllDirectories);
+            var exes = Directory.GetFiles(Path.Combine(dir, "MikotoToFBX", "bin"), "MikotoToFBX.exe", SearchOption.AllDirectories);
             Assert.NotEmpty(exes);
             Assert.All(exes, exe => Assert.True(System.IO.File.Exists(Path.Combine(Path.GetDirectoryName(exe), "MikotoToFBX.chm"))));
         }
