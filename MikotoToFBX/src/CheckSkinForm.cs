@@ -20,7 +20,7 @@ namespace MikotoToFBX
 			checkMaxWeightCheckBox.Checked = config.CheckMaxTotalWeight;
 			checkMaxWeightNumericUpDown.Value = (decimal)config.CheckMaxTotalWeightValue;
 			checkWeightCountCheckBox.Checked = config.CheckWeightCount;
-			checkWeightCountNumericUpDown.Value = (decimal)config.CheckWeightCountValue;
+			checkWeightCountNumericUpDown.Value = config.CheckWeightCountValue;
 			checkNoWeightCheckBox.Checked = config.CheckNoWeight;
 		}
 

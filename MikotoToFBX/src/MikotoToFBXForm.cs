@@ -25,8 +25,8 @@ namespace MikotoToFBX
             startFrameNumericUpDown.Value = (decimal)config.StartFrame;
             exportOneAnimationCheckBox.Checked = config.ExportOneAnimation;
             animationNameTextBox.Text = config.AnimationName;
-            beginDummyFrameNumericUpDown.Value = (decimal)config.BeginDummyFrame;
-            endDummyFrameNumericUpDown.Value = (decimal)config.EndDummyFrame;
+            beginDummyFrameNumericUpDown.Value = config.BeginDummyFrame;
+            endDummyFrameNumericUpDown.Value = config.EndDummyFrame;
         }
 
         /// <summary>フィルター文字列の作成</summary>

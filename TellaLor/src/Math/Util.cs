@@ -102,8 +102,7 @@ namespace TellaLor.Math
         //------------------------------------------------------------------------------
         public static float RadToDegree(float rad)
         {
-            // The cast is redundant because the product is already a float; it has no effect.
-            return (float)(rad * RadToDeg);
+            return rad * RadToDeg;
         }
 
         //------------------------------------------------------------------------------
@@ -113,7 +112,7 @@ namespace TellaLor.Math
         //------------------------------------------------------------------------------
         public static float DegreeToRad(float deg)
         {
-            return (float)(deg * DegToRad);
+            return deg * DegToRad;
         }
     }
 }

@@ -64,9 +64,7 @@ namespace TellaLor.Scene {
         }
         public NodeSkinWeight FindNodeSkinWeight(Node node) {
             foreach (NodeSkinWeight weight in nodeWeightList) {
-                // The casts force reference comparison, so an overloaded equality operator on Node
-                // cannot change which entry is found.
-                if ((object)weight.Node == (object)node) {
+                if (weight.Node == node) {
                     return weight;
                 }
             }
