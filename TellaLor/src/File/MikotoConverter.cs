@@ -252,10 +252,8 @@ namespace TellaLor.File
             #endregion
 
             #region MKIPolygonに関するMeshの作製
-            foreach (TellaLor.File.MKIPolygon p in ch.polygonList)
+            foreach (TellaLor.File.MKIPolygon polygon in ch.polygonList)
             {
-                TellaLor.File.MKIPolygon polygon = p;
-
                 MikotoObjectName mname = new MikotoObjectName(polygon.name);
 
                 if (String.IsNullOrEmpty(polygon.deform.name))
@@ -570,11 +568,10 @@ namespace TellaLor.File
         /// </summary>
         private static TellaLor.Math.Vector3 SumAnimRot(TellaLor.Math.Vector3 rot1, TellaLor.Math.Vector3 rot2)
         {
-            TellaLor.Math.Vector3 ret = new TellaLor.Math.Vector3
+            return new TellaLor.Math.Vector3
                 (SumAnimRotElement(rot1.x, rot2.x)
                 , SumAnimRotElement(rot1.y, rot2.y)
                 , SumAnimRotElement(rot1.z, rot2.z) );
-            return ret;
         }
 
         /// <summary>
@@ -1227,8 +1224,7 @@ namespace TellaLor.File
                 TellaLor.Scene.Transform tran = new TellaLor.Scene.Transform();
                 if (this.locate != null)
                 {
-                    TellaLor.Scene.Transform lt = this.locate.LocalTransform;
-                    tran.Translate = lt.Translate;
+                    tran.Translate = this.locate.LocalTransform.Translate;
                 }
                 if (this.bone != null)
                 {
