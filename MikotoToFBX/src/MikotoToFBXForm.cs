@@ -34,39 +34,39 @@ namespace MikotoToFBX
         {
             System.Text.StringBuilder filter = new System.Text.StringBuilder();
             //FBXバイナリ
-            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[0]);
+            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[(int)HtFbx.ExportFormat.FBX_BINARY]);
             filter.Append("|");
-            filter.Append(HtFbx.FbxExporter.FormatExtensionList[0]);
+            filter.Append(HtFbx.FbxExporter.FormatExtensionList[(int)HtFbx.ExportFormat.FBX_BINARY]);
             filter.Append("|");
             //FBXアスキー
-            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[1]);
+            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[(int)HtFbx.ExportFormat.FBX_ASCII]);
             filter.Append("|");
-            filter.Append(HtFbx.FbxExporter.FormatExtensionList[1]);
+            filter.Append(HtFbx.FbxExporter.FormatExtensionList[(int)HtFbx.ExportFormat.FBX_ASCII]);
             filter.Append("|");
             //FBX 5.0 バイナリ
-            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[3]);
+            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[(int)HtFbx.ExportFormat.FBX_BINARY_5]);
             filter.Append("|");
-            filter.Append(HtFbx.FbxExporter.FormatExtensionList[3]);
+            filter.Append(HtFbx.FbxExporter.FormatExtensionList[(int)HtFbx.ExportFormat.FBX_BINARY_5]);
             filter.Append("|");
             //FBX 5.0 アスキー
-            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[4]);
+            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[(int)HtFbx.ExportFormat.FBX_ASCII_5]);
             filter.Append("|");
-            filter.Append(HtFbx.FbxExporter.FormatExtensionList[4]);
+            filter.Append(HtFbx.FbxExporter.FormatExtensionList[(int)HtFbx.ExportFormat.FBX_ASCII_5]);
             filter.Append("|");
             //Autocad DXF
-            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[5]);
+            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[(int)HtFbx.ExportFormat.DXF]);
             filter.Append("|");
-            filter.Append(HtFbx.FbxExporter.FormatExtensionList[5]);
+            filter.Append(HtFbx.FbxExporter.FormatExtensionList[(int)HtFbx.ExportFormat.DXF]);
             filter.Append("|");
             //3D Studio 3DS
-            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[6]);
+            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[(int)HtFbx.ExportFormat.TS_3DS]);
             filter.Append("|");
-            filter.Append(HtFbx.FbxExporter.FormatExtensionList[6]);
+            filter.Append(HtFbx.FbxExporter.FormatExtensionList[(int)HtFbx.ExportFormat.TS_3DS]);
             filter.Append("|");
             //Collada DAE
-            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[8]);
+            filter.Append(HtFbx.FbxExporter.FormatDescriptionList[(int)HtFbx.ExportFormat.DAE]);
             filter.Append("|");
-            filter.Append(HtFbx.FbxExporter.FormatExtensionList[8]);
+            filter.Append(HtFbx.FbxExporter.FormatExtensionList[(int)HtFbx.ExportFormat.DAE]);
 
             return filter.ToString();
         }
@@ -76,8 +76,8 @@ namespace MikotoToFBX
         {
             // The filter index is 1-based and follows the seven entries built in MakeFilter, not
             // the positions in FormatDescriptionList, which skips entries 2 and 7. An index
-            // outside 1 to 7 leaves the format at 0.
-            HtFbx.ExportFormat format = 0;
+            // outside 1 to 7 leaves the format at FBX_BINARY.
+            HtFbx.ExportFormat format = HtFbx.ExportFormat.FBX_BINARY;
             switch (idx) {
             case 1:     //FBXバイナリ
                 format = HtFbx.ExportFormat.FBX_BINARY;
