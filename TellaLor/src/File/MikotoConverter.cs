@@ -580,17 +580,17 @@ namespace TellaLor.File
         /// </summary>
         private static float SumAnimRotElement(float x1, float x2)
         {
-            const float oh = (float)System.Math.PI;
-            const float ohh = (float)(System.Math.PI * 2.0);
-            if (x1 - x2 > oh)
+            const float pi = (float)System.Math.PI;
+            const float twoPi = (float)(System.Math.PI * 2.0);
+            if (x1 - x2 > pi)
             {
-                x2 += ohh;
-                for (; x1 - x2 > oh; x2 += ohh) ;
+                x2 += twoPi;
+                for (; x1 - x2 > pi; x2 += twoPi) ;
             }
-            else if (x1 - x2 < -oh)
+            else if (x1 - x2 < -pi)
             {
-                x2 -= ohh;
-                for (; x1 - x2 < -oh; x2 -= ohh) ;
+                x2 -= twoPi;
+                for (; x1 - x2 < -pi; x2 -= twoPi) ;
             }
             return x2;
         }
