@@ -24,7 +24,7 @@ namespace MikotoToFBX
         private CheckBox removeLowestLocateCheckBox;
         private TellaLor.Scene.Model mikotoModel;
         private Button okButton;
-        private Button button2;
+        private Button cancelButton;
         private CheckBox allSkinCheckBox;
         AppConfig config;
 
@@ -61,7 +61,7 @@ namespace MikotoToFBX
             this.bakeCheckBox = new System.Windows.Forms.CheckBox();
             this.removeLowestLocateCheckBox = new System.Windows.Forms.CheckBox();
             this.okButton = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
+            this.cancelButton = new System.Windows.Forms.Button();
             this.allSkinCheckBox = new System.Windows.Forms.CheckBox();
             this.SuspendLayout();
             // 
@@ -199,15 +199,15 @@ namespace MikotoToFBX
             this.okButton.UseVisualStyleBackColor = true;
             this.okButton.Click += new System.EventHandler(this.okButton_Click);
             // 
-            // button2
+            // cancelButton
             // 
-            this.button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button2.Location = new System.Drawing.Point(211, 197);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(75, 23);
-            this.button2.TabIndex = 15;
-            this.button2.Text = "キャンセル";
-            this.button2.UseVisualStyleBackColor = true;
+            this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.cancelButton.Location = new System.Drawing.Point(211, 197);
+            this.cancelButton.Name = "cancelButton";
+            this.cancelButton.Size = new System.Drawing.Size(75, 23);
+            this.cancelButton.TabIndex = 15;
+            this.cancelButton.Text = "キャンセル";
+            this.cancelButton.UseVisualStyleBackColor = true;
             // 
             // allSkinCheckBox
             // 
@@ -225,7 +225,7 @@ namespace MikotoToFBX
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(298, 235);
             this.Controls.Add(this.allSkinCheckBox);
-            this.Controls.Add(this.button2);
+            this.Controls.Add(this.cancelButton);
             this.Controls.Add(this.okButton);
             this.Controls.Add(this.removeLocateCheckBox);
             this.Controls.Add(this.loopAddFrameCheckBox);

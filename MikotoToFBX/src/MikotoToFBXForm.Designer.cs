@@ -149,7 +149,7 @@ namespace MikotoToFBX
             this.animationCheckedListBox.Name = "animationCheckedListBox";
             this.animationCheckedListBox.Size = new System.Drawing.Size(142, 544);
             this.animationCheckedListBox.TabIndex = 0;
-            this.animationCheckedListBox.SelectedIndexChanged += new System.EventHandler(this.animationCheckedListBox1_SelectedIndexChanged);
+            this.animationCheckedListBox.SelectedIndexChanged += new System.EventHandler(this.animationCheckedListBox_SelectedIndexChanged);
             // 
             // nodeAnimationListView
             // 

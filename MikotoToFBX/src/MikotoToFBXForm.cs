@@ -504,7 +504,7 @@ namespace MikotoToFBX
         }
 
         /// <summary>アニメーションが選択された</summary>
-        private void animationCheckedListBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void animationCheckedListBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             BuildNodeAnimationList();
         }

@@ -46,12 +46,12 @@ namespace MikotoToFBX
 
         private IContainer components;
         private ListView replaceNameListView;
-        private ColumnHeader srcColumnHeader1;
-        private ColumnHeader destColumnHeader2;
+        private ColumnHeader srcColumnHeader;
+        private ColumnHeader destColumnHeader;
         private Button addButton;
         private TextBox afterNameTextBox;
-        private Label label2;
-        private Label label1;
+        private Label afterNameLabel;
+        private Label beforeNameLabel;
         private TextBox beforeNameTextBox;
         private Button deleteButton;
         private Button replaceButton;
@@ -273,14 +273,14 @@ namespace MikotoToFBX
         private void InitializeComponent()
         {
             this.replaceNameListView = new System.Windows.Forms.ListView();
-            this.srcColumnHeader1 = new System.Windows.Forms.ColumnHeader();
-            this.destColumnHeader2 = new System.Windows.Forms.ColumnHeader();
+            this.srcColumnHeader = new System.Windows.Forms.ColumnHeader();
+            this.destColumnHeader = new System.Windows.Forms.ColumnHeader();
             this.replaceButton = new System.Windows.Forms.Button();
             this.deleteButton = new System.Windows.Forms.Button();
             this.addButton = new System.Windows.Forms.Button();
             this.afterNameTextBox = new System.Windows.Forms.TextBox();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.afterNameLabel = new System.Windows.Forms.Label();
+            this.beforeNameLabel = new System.Windows.Forms.Label();
             this.beforeNameTextBox = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
@@ -290,8 +290,8 @@ namespace MikotoToFBX
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.replaceNameListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            this.srcColumnHeader1,
-            this.destColumnHeader2});
+            this.srcColumnHeader,
+            this.destColumnHeader});
             this.replaceNameListView.FullRowSelect = true;
             this.replaceNameListView.GridLines = true;
             this.replaceNameListView.Location = new System.Drawing.Point(12, 12);
@@ -302,15 +302,15 @@ namespace MikotoToFBX
             this.replaceNameListView.View = System.Windows.Forms.View.Details;
             this.replaceNameListView.ItemSelectionChanged += new System.Windows.Forms.ListViewItemSelectionChangedEventHandler(this.replaceNameListView_ItemSelectionChanged);
             // 
-            // srcColumnHeader1
+            // srcColumnHeader
             // 
-            this.srcColumnHeader1.Text = "変換前";
-            this.srcColumnHeader1.Width = 250;
+            this.srcColumnHeader.Text = "変換前";
+            this.srcColumnHeader.Width = 250;
             // 
-            // destColumnHeader2
+            // destColumnHeader
             // 
-            this.destColumnHeader2.Text = "変換後";
-            this.destColumnHeader2.Width = 250;
+            this.destColumnHeader.Text = "変換後";
+            this.destColumnHeader.Width = 250;
             // 
             // replaceButton
             // 
@@ -354,25 +354,25 @@ namespace MikotoToFBX
             this.afterNameTextBox.Size = new System.Drawing.Size(149, 19);
             this.afterNameTextBox.TabIndex = 3;
             // 
-            // label2
+            // afterNameLabel
             // 
-            this.label2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(214, 315);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(41, 12);
-            this.label2.TabIndex = 2;
-            this.label2.Text = "変換後";
+            this.afterNameLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.afterNameLabel.AutoSize = true;
+            this.afterNameLabel.Location = new System.Drawing.Point(214, 315);
+            this.afterNameLabel.Name = "afterNameLabel";
+            this.afterNameLabel.Size = new System.Drawing.Size(41, 12);
+            this.afterNameLabel.TabIndex = 2;
+            this.afterNameLabel.Text = "変換後";
             // 
-            // label1
+            // beforeNameLabel
             // 
-            this.label1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(12, 315);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(41, 12);
-            this.label1.TabIndex = 1;
-            this.label1.Text = "変換前";
+            this.beforeNameLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.beforeNameLabel.AutoSize = true;
+            this.beforeNameLabel.Location = new System.Drawing.Point(12, 315);
+            this.beforeNameLabel.Name = "beforeNameLabel";
+            this.beforeNameLabel.Size = new System.Drawing.Size(41, 12);
+            this.beforeNameLabel.TabIndex = 1;
+            this.beforeNameLabel.Text = "変換前";
             // 
             // beforeNameTextBox
             // 
@@ -390,10 +390,10 @@ namespace MikotoToFBX
             this.Controls.Add(this.replaceNameListView);
             this.Controls.Add(this.afterNameTextBox);
             this.Controls.Add(this.addButton);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.afterNameLabel);
             this.Controls.Add(this.deleteButton);
             this.Controls.Add(this.beforeNameTextBox);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.beforeNameLabel);
             this.Controls.Add(this.replaceButton);
             this.Name = "NameReplaceForm";
             this.Text = "名前変更";
